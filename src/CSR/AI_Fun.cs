@@ -1,10 +1,13 @@
 using System;
+using System.CodeDom.Compiler;
 using System.Collections.Generic;
 using System.IO;
+using System.Text;
 using System.Windows.Forms;
 using System.Xml;
 using System.Xml.Serialization;
 using CBase.CSBase;
+using Microsoft.CSharp;
 
 namespace CSR
 {
@@ -15,6 +18,11 @@ namespace CSR
 	public unsafe struct AI_Fun
 	{
 		private CSRSystem* m_pSys;
+
+		/// <summary>
+		/// The C# type of each VariableType, by its value.
+		/// </summary>
+		private static readonly string[] CSharpTypes = { "void", "byte", "short", "bool", "float", "string", "byte[]", "short[]" };
 
 		public void SetCSRSystem( CSRSystem* pSys )
 		{
@@ -145,9 +153,116 @@ namespace CSR
 			return filename;
 		}
 
-		public string GetInitialValueString( string str, VariableType vt, int len ) { throw new NotImplementedException(); }
-		public bool CheckStatement( string condition, string action, ref string error_info ) { throw new NotImplementedException(); }
-		public bool SaveAI( string CFile, string DLLFile, TreeNode tree, string RobotID ) { throw new NotImplementedException(); }
-		public bool CompileAI( string CFile, string DLLFile, ref string error_info ) { throw new NotImplementedException(); }
+		/// <summary>
+		/// The C# initialiser of a global of type vt, with a default for an empty str.
+		/// </summary>
+		public string GetInitialValueString( string str, VariableType vt, int len )
+		{
+			bool empty = string.IsNullOrEmpty( str );
+			switch( vt )
+			{
+				case VariableType.Byte:
+				case VariableType.Int16:
+					return empty ? "0" : str;
+				case VariableType.Bool:
+					return empty ? "false" : str.ToLower();
+				case VariableType.Float:
+					return ( empty ? "0" : str ) + "f";
+				case VariableType.String:
+					return "\"" + str + "\"";
+				case VariableType.ByteArray:
+				case VariableType.Int16Array:
+					return "new " + CSharpTypes[ (int)vt ].Replace( "[]", "[" + len + "]" ) + ( empty ? "" : " { " + str + " }" );
+			}
+			return string.Empty;
+		}
+
+		/// <summary>
+		/// The AI's globals, sensors and actions as static fields of the generated class.
+		/// </summary>
+		private string Declarations()
+		{
+			StringBuilder sb = new StringBuilder();
+			foreach( VariableDesp vd in AI_Manager.AI.GVariables )
+				sb.AppendLine( "public static " + CSharpTypes[ (int)vd.VarType ] + " " + vd.Name + " = " + GetInitialValueString( vd.InitialValue, vd.VarType, vd.ArraryLength ) + ";" );
+			foreach( ParameterDesp pd in AI_Manager.Sensors )
+				sb.AppendLine( "public static " + CSharpTypes[ (int)pd.VarType ] + " " + pd.Name + ";" );
+			foreach( ParameterDesp pd in AI_Manager.Actions )
+				sb.AppendLine( "public static " + CSharpTypes[ (int)pd.VarType ] + " " + pd.Name + ";" );
+			return sb.ToString();
+		}
+
+		/// <summary>
+		/// Compiles source into the library DLLFile, or in memory when DLLFile is null. The
+		/// compiler's messages go to error_info.
+		/// </summary>
+		private static bool Compile( string source, string DLLFile, ref string error_info )
+		{
+			CompilerParameters cp = new CompilerParameters();
+			cp.GenerateInMemory = DLLFile == null;
+			cp.OutputAssembly = DLLFile;
+			CompilerResults cr = new CSharpCodeProvider().CompileAssemblyFromSource( cp, source );
+			error_info = string.Empty;
+			foreach( CompilerError ce in cr.Errors )
+				error_info += ce.ToString() + Environment.NewLine;
+			return !cr.Errors.HasErrors;
+		}
+
+		public bool CheckStatement( string condition, string action, ref string error_info )
+		{
+			string source = "public class AI\n{\n" + Declarations() + "public static void Check()\n{\nif( " + condition + " )\n{\n" + action + "\n}\n}\n}\n";
+			return Compile( source, null, ref error_info );
+		}
+
+		/// <summary>
+		/// Writes the C# source of the AI to CFile, each stage a method GameN of nested ifs by
+		/// Level, and compiles it into DLLFile.
+		/// </summary>
+		public bool SaveAI( string CFile, string DLLFile, TreeNode tree, string RobotID )
+		{
+			if( !Generate_AI_ActionList( tree ) )
+				return false;
+			SM_AI ai = AI_Manager.AI;
+			ai.RobotID = RobotID;
+			List<SM_Node>[] stages = { ai.Nodes0, ai.Nodes1, ai.Nodes2, ai.Nodes3, ai.Nodes4, ai.Nodes5, ai.Nodes6, ai.Nodes7, ai.Nodes8 };
+			FunctionDesp[] games = { ai.Game0, ai.Game1, ai.Game2, ai.Game3, ai.Game4, ai.Game5, ai.Game6, ai.Game7, ai.Game8 };
+
+			StringBuilder sb = new StringBuilder( "using System;\npublic class AI\n{\n" );
+			sb.Append( Declarations() );
+			sb.AppendLine( "public const string RobotID = \"" + RobotID + "\";" );
+			sb.AppendLine( "public static void " + ai.MainFunc.Name + "()\n{\nswitch( CurGame )\n{" );
+			for( int i = 0; i < stages.Length; i++ )
+				sb.AppendLine( "case " + i + ": Game" + i + "(); break;" );
+			sb.AppendLine( "}\n}\npublic static void " + ai.OnTimerFunc.Name + "()\n{\n}" );
+			for( int i = 0; i < stages.Length; i++ )
+			{
+				sb.AppendLine( "// " + games[ i ].Name + "\npublic static void Game" + i + "()\n{" );
+				int level = 0;
+				foreach( SM_Node node in stages[ i ] )
+				{
+					for( ; level >= node.Level; level-- )
+						sb.AppendLine( "}" );
+					sb.AppendLine( "if( " + node.Condition + " )\n{\n" + node.Action );
+					level = node.Level;
+				}
+				for( ; level >= 0; level-- )
+					sb.AppendLine( "}" );
+			}
+			sb.AppendLine( "}" );
+			File.WriteAllText( CFile, sb.ToString() );
+
+			string error_info = string.Empty;
+			return CompileAI( CFile, DLLFile, ref error_info );
+		}
+
+		public bool CompileAI( string CFile, string DLLFile, ref string error_info )
+		{
+			if( !File.Exists( CFile ) )
+			{
+				error_info = "File not found: " + CFile;
+				return false;
+			}
+			return Compile( File.ReadAllText( CFile ), DLLFile, ref error_info );
+		}
 	}
 }
