@@ -2,6 +2,7 @@ using System;
 using System.CodeDom.Compiler;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using System.Xml;
@@ -185,9 +186,7 @@ namespace CSR
 			StringBuilder sb = new StringBuilder();
 			foreach( VariableDesp vd in AI_Manager.AI.GVariables )
 				sb.AppendLine( "public static " + CSharpTypes[ (int)vd.VarType ] + " " + vd.Name + " = " + GetInitialValueString( vd.InitialValue, vd.VarType, vd.ArraryLength ) + ";" );
-			foreach( ParameterDesp pd in AI_Manager.Sensors )
-				sb.AppendLine( "public static " + CSharpTypes[ (int)pd.VarType ] + " " + pd.Name + ";" );
-			foreach( ParameterDesp pd in AI_Manager.Actions )
+			foreach( ParameterDesp pd in AI_Manager.Sensors.Concat( AI_Manager.Actions ) )
 				sb.AppendLine( "public static " + CSharpTypes[ (int)pd.VarType ] + " " + pd.Name + ";" );
 			return sb.ToString();
 		}
