@@ -69,7 +69,7 @@ namespace Tests
 			Assert.Same( sensor, AI_Manager.Sensors[ 0 ] );
 
 			MotherBoard_Interface mbi = new MotherBoard_Interface();
-			foreach( string name in new[]{ "A", "", null } )
+			foreach( string name in new[]{ "A B", "", null } )
 			{
 				ParameterDesp pd = new ParameterDesp();
 				pd.Name = name;
@@ -81,7 +81,9 @@ namespace Tests
 			MotherBoard_Interface now = AI_Manager.AI.MB_Interface;
 			Assert.Equal( 3, now.InputPin_LUT.Count );
 			Assert.NotSame( mbi.InputPin_LUT[ 0 ], now.InputPin_LUT[ 0 ] );
-			Assert.Equal( "A", now.OutputPins[ 0 ].Name );
+			Assert.Equal( "AB", now.OutputPins[ 0 ].Name );
+			Assert.Equal( "A B", now.InputPin_LUT[ 0 ].Name );
+			Assert.Equal( "A B", mbi.InputPin_LUT[ 0 ].Name );
 			Assert.Single( now.InputPins );
 			Assert.Single( now.OutputPins );
 			Assert.Empty( AI_Manager.AI.States );

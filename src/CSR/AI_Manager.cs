@@ -261,8 +261,8 @@ namespace CSR
 		
 		/// <summary>
 		/// Rebuilds the current interface from MBI. Each LUT gets a clone of every entry; the pin
-		/// lists get clones of named entries only. Names "A", "" and null give 3 LUT entries and 1
-		/// pin. MBI must not be _AI.MB_Interface itself, since the clears below would empty the
+		/// lists get clones of named entries only, with the spaces taken out of their names. Names
+		/// "A", "" and null give 3 LUT entries and 1 pin. MBI must not be _AI.MB_Interface itself, since the clears below would empty the
 		/// source first. All states are dropped.
 		/// </summary>
 		public static void UpdateMBI( MotherBoard_Interface MBI )
@@ -276,24 +276,24 @@ namespace CSR
 			
 			foreach( ParameterDesp pdi in MBI.InputPin_LUT )
 			{
-				pd = pdi as ParameterDesp;
+				pd = pdi.Clone() as ParameterDesp;
 				MBI1.InputPin_LUT.Add( pd.Clone() as ParameterDesp );
 				
 				if( pd.Name == null || pd.Name.Length < 1 )
 					continue;
-				pd.Name.Replace( " ", "" );
+				pd.Name = pd.Name.Replace( " ", "" );
 				MBI1.InputPins.Add( pd.Clone() as ParameterDesp );
 				
 			}
 
 			foreach( ParameterDesp pdo in MBI.OutputPin_LUT )
 			{
-				pd = pdo as ParameterDesp;
+				pd = pdo.Clone() as ParameterDesp;
 				MBI1.OutputPin_LUT.Add( pd.Clone() as ParameterDesp );
 				
 				if( pd.Name == null || pd.Name.Length < 1 )
 					continue;
-				pd.Name.Replace( " ", "" );
+				pd.Name = pd.Name.Replace( " ", "" );
 				MBI1.OutputPins.Add( pd.Clone() as ParameterDesp );
 			}
 
