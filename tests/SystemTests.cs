@@ -50,6 +50,12 @@ namespace Tests
 			string dll = typeof( AI_Manager ).Assembly.Location;
 			Assert.Equal( "False", CS.Core.System.IVCall( dll, "CSR.AI_Manager", "IsUniqueWord", "Main" ) );
 			Assert.Equal( string.Empty, CS.Core.System.IVCall( dll, "CSR.AI_Manager", "NoSuchMethod", "" ) );
+
+			// A million calls kept every block (about 32 MB) before each call freed the one before.
+			long before = System.Diagnostics.Process.GetCurrentProcess().WorkingSet64;
+			for( int i = 0; i < 1000000; i++ )
+				CS.Core.System.IVCall( "", "", "", "" );
+			Assert.True( System.Diagnostics.Process.GetCurrentProcess().WorkingSet64 - before < 16000000 );
 		}
 
 		[Fact]

@@ -29,6 +29,19 @@ namespace CSR
 		}
 
 		/// <summary>
+		/// Frees the block p from AllocHGlobal with its strings; a null p is left alone.
+		/// </summary>
+		public static void Free( CSRSystem* p )
+		{
+			if( p == null )
+				return;
+			Marshal.FreeHGlobal( p->m_Root );
+			Marshal.FreeHGlobal( p->m_User );
+			Marshal.FreeHGlobal( p->m_IniFile );
+			Marshal.FreeHGlobal( (IntPtr)p );
+		}
+
+		/// <summary>
 		/// The program's folder while no root is set.
 		/// </summary>
 		private string Root

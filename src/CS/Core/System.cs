@@ -12,14 +12,21 @@ namespace CS.Core
 	{
 		
 		unsafe static CSR.CSRSystem* m_CSRSystem;
+		/// <summary>
+		/// The last blocks from Init and from InitRobot or IVCall; the next call of the same kind
+		/// frees its one.
+		/// </summary>
+		unsafe static CSR.CSRSystem* m_InitSystem, m_RobotSystem;
 
 		/// <summary>
-		/// Every call allocates a new CSRSystem and passes it to AI_Manager. The result is the ini
+		/// Every call allocates a new CSRSystem, passes it to AI_Manager and frees the one that
+		/// AI_Manager held before. The result is the ini
 		/// path, a comma, then "True" or "False", e.g. "x.ini,True".
 		/// </summary>
 		public unsafe static string Init( string Platform, string User, int ID )
 		{
-			m_CSRSystem = (CSRSystem*)Marshal.AllocHGlobal( sizeof( CSRSystem ) );
+			CSRSystem.Free( m_InitSystem );
+			m_CSRSystem = m_InitSystem = (CSRSystem*)Marshal.AllocHGlobal( sizeof( CSRSystem ) );
 			*m_CSRSystem = new CSRSystem();
 
 			bool bInit = m_CSRSystem->Init( Platform, User, ID );
@@ -30,11 +37,13 @@ namespace CS.Core
 		
 		/// <summary>
 		/// Replaces m_CSRSystem with a fresh block, so later InitUser and GetCSFolder calls use
-		/// this one, not the one held by AI_Manager.
+		/// this one, not the one held by AI_Manager. The block that InitRobot or IVCall made
+		/// before is freed.
 		/// </summary>
 		public unsafe static string InitRobot( string web_str, string RUID )
 		{
-			m_CSRSystem = (CSRSystem*)Marshal.AllocHGlobal( sizeof( CSRSystem ) );
+			CSRSystem.Free( m_RobotSystem );
+			m_CSRSystem = m_RobotSystem = (CSRSystem*)Marshal.AllocHGlobal( sizeof( CSRSystem ) );
 			*m_CSRSystem = new CSRSystem();
 
 			return m_CSRSystem->InitRobot( web_str, RUID );
@@ -42,11 +51,12 @@ namespace CS.Core
 		}
 		
 		/// <summary>
-		/// Also replaces m_CSRSystem with a fresh block.
+		/// Also replaces m_CSRSystem with a fresh block, like InitRobot.
 		/// </summary>
 		public unsafe static string IVCall( string SA, string SB, string SC, string SD)
 		{
-			m_CSRSystem = (CSRSystem*)Marshal.AllocHGlobal( sizeof( CSRSystem ) );
+			CSRSystem.Free( m_RobotSystem );
+			m_CSRSystem = m_RobotSystem = (CSRSystem*)Marshal.AllocHGlobal( sizeof( CSRSystem ) );
 			*m_CSRSystem = new CSRSystem();
 			return m_CSRSystem->IVCall( SA, SB, SC, SD );
 		}
