@@ -262,8 +262,8 @@ namespace CSR
 		/// <summary>
 		/// Rebuilds the current interface from MBI. Each LUT gets a clone of every entry; the pin
 		/// lists get clones of named entries only, with the spaces taken out of their names. Names
-		/// "A", "" and null give 3 LUT entries and 1 pin. MBI must not be _AI.MB_Interface itself, since the clears below would empty the
-		/// source first. All states are dropped.
+		/// "A", "" and null give 3 LUT entries and 1 pin. MBI must not be _AI.MB_Interface itself,
+		/// since the clears below would empty the source first. All states are dropped.
 		/// </summary>
 		public static void UpdateMBI( MotherBoard_Interface MBI )
 		{
