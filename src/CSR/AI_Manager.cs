@@ -282,7 +282,7 @@ namespace CSR
 				if( pd.Name == null || pd.Name.Length < 1 )
 					continue;
 				pd.Name = pd.Name.Replace( " ", "" );
-				MBI1.InputPins.Add( pd.Clone() as ParameterDesp );
+				MBI1.InputPins.Add( pd );
 				
 			}
 
@@ -294,7 +294,7 @@ namespace CSR
 				if( pd.Name == null || pd.Name.Length < 1 )
 					continue;
 				pd.Name = pd.Name.Replace( " ", "" );
-				MBI1.OutputPins.Add( pd.Clone() as ParameterDesp );
+				MBI1.OutputPins.Add( pd );
 			}
 
 			_AI.States.Clear();
