@@ -74,7 +74,7 @@ namespace CS.Core
 		public unsafe static string GetCSFolder(int folder)
 		{
 			// Only 0..21 inclusive are passed on as CoSpaceFolder; any other value returns "C:\\".
-			if( folder >= 0 && folder <= 21 )
+			if( folder >= 0 && folder <= (int)CoSpaceFolder.Help )
 				return m_CSRSystem->GetCSFolder( (CoSpaceFolder)folder );
 			return "C:\\";
 		}
